@@ -69,7 +69,7 @@ public class OnlineManager : NetworkBehaviour
     void SetSearchServerRpc(Player player, bool state)
     {
        
-       isSearching.Add(player, state);
+       isSearching[player] = state;
 
         foreach (var element in isSearching)
         {

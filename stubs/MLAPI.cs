@@ -16,7 +16,7 @@ namespace MLAPI
 
     public class NetworkManager : MonoBehaviour
     {
-        // Builds the player object that each joining client gets; the host hands it in.
+        // The host's player builder: each client that joins gets a new player.
         public static Func<GameObject> PlayerBuilder;
         static bool open;
         static ulong lastClientId;

@@ -38,7 +38,7 @@ public static class SceneManager
         if (active == sceneName) active = loaded.FirstOrDefault();
     }
 
-    // At the end of a frame: the scene asked for replaces every loaded one, and the host builds its objects.
+    // At a frame's end the scene asked for replaces the loaded ones, and the host builds it.
     public static bool Flush()
     {
         if (next == null) return false;

@@ -85,4 +85,29 @@ public class GameTests
         Assert.Contains("shown: RetryPanel Retry ReturnToMenu |", s[3]);
         Assert.StartsWith("scene Level1 | player (0.00, 0.50) facing 1 | camera 0.00 | red hold on | shown: |", s[4]);
     }
+
+    [Fact]
+    public void MlapiArgumentsStartTheLobbyAsServerHostOrClient()
+    {
+        Assert.StartsWith("scene Multijugador | shown: SearchPanel Search | net server 0 | clients []", Play("-mlapi server")[0]);
+        Assert.Contains("net host 0 | clients [0]", Play("-mlapi host", "click Multijugador")[1]);
+        Assert.Contains("net client 1 | clients [1]", Play("-mlapi client", "server", "click Multijugador")[2]);
+    }
+
+    [Fact]
+    public void SearchCancelAndSearchAgain()
+    {
+        var s = Play("", "server", "click Multijugador", "click Search", "click Cancel", "click Search");
+        Assert.Contains("shown: SearchingPanel Cancel | net client 1 | clients [1] | searching [1]", s[3]);
+        Assert.Contains("shown: SearchPanel Search | net client 1 | clients [1] | searching []", s[4]);
+        Assert.Equal(s[3], s[5]);
+    }
+
+    [Fact]
+    public void TwoSearchingPlayersGetAMatch()
+    {
+        var s = Play("", "server", "click Multijugador", "join", "click Search", "frames 1");
+        Assert.Contains("scene Multijugador | shown: SearchingPanel Cancel", s[4]);
+        Assert.StartsWith("scene jkgj | shown: | net client 1 | clients [1,2] | searching [1,2] | registered scenes [jkgj]", s[5]);
+    }
 }
