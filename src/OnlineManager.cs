@@ -55,8 +55,10 @@ public class OnlineManager : NetworkBehaviour
         {
             if(Nclient.PlayerObject.GetComponent<Player>().isSearchingGame && Nclient.ClientId != localId)
             {
+                Nclient.PlayerObject.GetComponent<Player>().isSearchingGame = false;
+                netManager.ConnectedClients[localId].PlayerObject.GetComponent<Player>().isSearchingGame = false;
                 CreateMatchServerRpc();
-                
+                break;
             }
         }
 

@@ -97,7 +97,6 @@ public struct Vector3
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
     public static Vector3 operator *(Vector3 a, float k) => new Vector3(a.x * k, a.y * k, a.z * k);
 
-    // Covers the gap to target at the rate that closes it in about smoothTime.
     public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
     {
         currentVelocity = (target - current) * (1 / smoothTime);

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using Xunit;
 
-// Each test plays the built example: it types commands and reads the state line printed after each one.
 public class GameTests
 {
     static readonly string[] ToLevel1 = { "click UnJugador", "click Level1" };
@@ -106,8 +105,8 @@ public class GameTests
     [Fact]
     public void TwoSearchingPlayersGetAMatch()
     {
-        var s = Play("", "server", "click Multijugador", "join", "click Search", "frames 1");
-        Assert.Contains("scene Multijugador | shown: SearchingPanel Cancel", s[4]);
-        Assert.StartsWith("scene jkgj | shown: | net client 1 | clients [1,2] | searching [1,2] | registered scenes [jkgj]", s[5]);
+        var s = Play("", "server", "click Multijugador", "join", "join", "click Search", "frames 1");
+        Assert.Contains("scene Multijugador | shown: SearchingPanel Cancel", s[5]);
+        Assert.StartsWith("scene jkgj | shown: | net client 1 | clients [1,2,3] | searching [3] | registered scenes [jkgj] |", s[6]);
     }
 }
